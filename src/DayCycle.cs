@@ -49,6 +49,10 @@ public class DayCycle : MonoBehaviour
     string endgame;
     string rochelle1;
 
+    //the level and deviance that the last GenerateScript saw
+    int lastLevel;
+    int lastDeviance;
+
     /// <summary>
     /// Runs before Unity deserializes the object, so inspector values override these defaults.
     /// </summary>
@@ -126,11 +130,48 @@ public class DayCycle : MonoBehaviour
     /// </summary>
     public List<string> GenerateScript()
     {
-        // Captured at the start so the end-of-day script can tell whether level or deviance
-        // changed.
-        int oldLevel = GameManager.instance.devianceController.level;
-        int oldDevLevel = GameManager.instance.devianceController.deviance;
         List<string> output = new List<string>();
+        // The lines are only built here and played later, so what a day changed is known at the
+        // next call: from day 2 on, the script opens with the last day's evening, comparing the
+        // level and deviance with those that the last call saw.
+        if (dayCount > 1)
+        {
+            // At level 4, a 50% chance to play the level-1 end-of-day script in addition to the one
+            // chosen below.
+            if (GameManager.instance.devianceController.level >= 4 && new System.Random().Next(10) <= 4)
+            {
+                output.AddRange(ReadScript(daylvl1));
+            }
+            // Level 4 has no level-up script of its own, so a change to level 4 adds nothing here.
+            if (GameManager.instance.devianceController.level != lastLevel)
+            {
+                if (GameManager.instance.devianceController.level == 1)
+                {
+                    output.AddRange(ReadScript(daylvl1));
+                }
+                else if (GameManager.instance.devianceController.level == 2)
+                {
+                    output.AddRange(ReadScript(daylvl2));
+                }
+                else if (GameManager.instance.devianceController.level == 3)
+                {
+                    output.AddRange(ReadScript(daylvl3));
+                }
+            }
+            else
+            {
+                if (GameManager.instance.devianceController.deviance != lastDeviance)
+                {
+                    output.AddRange(ReadScript(daydev));
+                }
+                else
+                {
+                    output.AddRange(ReadScript(dayend));
+                }
+            }
+        }
+        lastLevel = GameManager.instance.devianceController.level;
+        lastDeviance = GameManager.instance.devianceController.deviance;
         //fixed script for day1
         if (dayCount == 1)
         {
@@ -256,7 +297,7 @@ public class DayCycle : MonoBehaviour
                             break;
 
                         case "rochelle":
-                            if (Have("slime1") && !Have("Rochelle1"))
+                            if (Have("slime1") && !Have("rochelle1"))
                             {
                                 output.AddRange(ReadScript(rochelle1));
                             }
@@ -354,39 +395,6 @@ public class DayCycle : MonoBehaviour
             if (GameManager.instance.devianceController.level >= 1 && new System.Random().Next(8) == 0)
             {
                 output.AddRange(ReadScript(thighs));
-            }
-        }
-        // At level 4, a 50% chance to play the level-1 end-of-day script in addition to the one
-        // chosen below.
-        if (GameManager.instance.devianceController.level >= 4 && new System.Random().Next(10) <= 4)
-        {
-            output.AddRange(ReadScript(daylvl1));
-        }
-        // Level 4 has no level-up script of its own, so a change to level 4 adds nothing here.
-        if (GameManager.instance.devianceController.level != oldLevel)
-        {
-            if (GameManager.instance.devianceController.level == 1)
-            {
-                output.AddRange(ReadScript(daylvl1));
-            }
-            else if (GameManager.instance.devianceController.level == 2)
-            {
-                output.AddRange(ReadScript(daylvl2));
-            }
-            else if (GameManager.instance.devianceController.level == 3)
-            {
-                output.AddRange(ReadScript(daylvl3));
-            }
-        }
-        else
-        {
-            if (GameManager.instance.devianceController.deviance != oldDevLevel)
-            {
-                output.AddRange(ReadScript(daydev));
-            }
-            else
-            {
-                output.AddRange(ReadScript(dayend));
             }
         }
         return output;
