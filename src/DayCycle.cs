@@ -138,7 +138,7 @@ public class DayCycle : MonoBehaviour
         {
             // At level 4, a 50% chance to play the level-1 end-of-day script in addition to the one
             // chosen below.
-            if (GameManager.instance.devianceController.level >= 4 && new System.Random().Next(10) <= 4)
+            if (GameManager.instance.devianceController.level >= 4 && UnityEngine.Random.Range(0, 10) <= 4)
             {
                 output.AddRange(ReadScript(daylvl1));
             }
@@ -178,7 +178,7 @@ public class DayCycle : MonoBehaviour
             // Day 1 has two random orders, then Edric's first scene, then a chore choice.
             for (int i = 0; i < 2; i++)
             {
-                int rand = new System.Random().Next(genericScripts.Count);
+                int rand = UnityEngine.Random.Range(0, genericScripts.Count);
                 output.AddRange(ReadScript(genericScripts[rand]));
             }
             output.AddRange(ReadScript(edric1));
@@ -213,28 +213,28 @@ public class DayCycle : MonoBehaviour
             // named character.
             for (int i = 0; i < 3; i++)
             {
-                if (new System.Random().Next(3) == 0)
+                if (UnityEngine.Random.Range(0, 3) == 0)
                 {
                     //lorraine easter egg
-                    if (!Have("slime book") && new System.Random().Next(3) == 0 && !haslorraine)
+                    if (!Have("slime book") && UnityEngine.Random.Range(0, 3) == 0 && !haslorraine)
                     {
                         output.AddRange(ReadScript(lorraine));
                         haslorraine = true;
                     }
-                    else if (GameManager.instance.devianceController.level >= 1 && new System.Random().Next(8) == 0)
+                    else if (GameManager.instance.devianceController.level >= 1 && UnityEngine.Random.Range(0, 8) == 0)
                     {
-                        int index = new System.Random().Next(devFoodScripts.Count);
+                        int index = UnityEngine.Random.Range(0, devFoodScripts.Count);
                         output.AddRange(ReadScript(devFoodScripts[index]));
                     }
                     else
                     {
-                        int index = new System.Random().Next(genericScripts.Count);
+                        int index = UnityEngine.Random.Range(0, genericScripts.Count);
                         output.AddRange(ReadScript(genericScripts[index]));
                     }
                 }
                 else
                 {
-                    int index = new System.Random().Next(charactersLeft.Count);
+                    int index = UnityEngine.Random.Range(0, charactersLeft.Count);
                     string name = charactersLeft[index];
                     switch (name)
                     {
@@ -304,7 +304,7 @@ public class DayCycle : MonoBehaviour
                             break;
                         default:
                             {
-                                int i2 = new System.Random().Next(genericScripts.Count);
+                                int i2 = UnityEngine.Random.Range(0, genericScripts.Count);
                                 output.AddRange(ReadScript(genericScripts[i2]));
                             }
                             break;
@@ -318,7 +318,7 @@ public class DayCycle : MonoBehaviour
             // Every conditional below appends one of each, so they stay paired by position.
             string choiceOption = "Wipe the tables|Do the dishes|Sweep the floor|[slip of paper]Try summoning";
             string choiceKey = "table wipe|do dishes|sweep floor|summoning";
-            if (GameManager.instance.devianceController.level >= 2 && new System.Random().Next(3) == 0)
+            if (GameManager.instance.devianceController.level >= 2 && UnityEngine.Random.Range(0, 3) == 0)
             {
                 choiceOption += "|Try sorcery";
                 choiceKey += $"|sorcery";
@@ -328,23 +328,23 @@ public class DayCycle : MonoBehaviour
                 choiceOption += "|Read book";
                 choiceKey += "|slimebook";
             }
-            if (GameManager.instance.devianceController.level >= 1 && new System.Random().Next(3) == 0)
+            if (GameManager.instance.devianceController.level >= 1 && UnityEngine.Random.Range(0, 3) == 0)
             {
                 choiceOption += "|Do nothing";
                 choiceKey += "|nothing";
             }
-            if (GameManager.instance.devianceController.level >= 2 && new System.Random().Next(3) == 0)
+            if (GameManager.instance.devianceController.level >= 2 && UnityEngine.Random.Range(0, 3) == 0)
             {
                 choiceOption += "|Learn some martial arts";
                 choiceKey += "|martialarts";
             }
-            if (GameManager.instance.devianceController.level >= 1 && new System.Random().Next(3) == 0)
+            if (GameManager.instance.devianceController.level >= 1 && UnityEngine.Random.Range(0, 3) == 0)
             {
                 choiceOption += "|Carve some wood";
                 choiceKey += "|carve";
             }
             //leave choice
-            if (GameManager.instance.devianceController.level >= 4 && new System.Random().Next(10) <= 4)
+            if (GameManager.instance.devianceController.level >= 4 && UnityEngine.Random.Range(0, 10) <= 4)
             {
                 choiceOption += "|Leave";
                 choiceKey += "|leave";
@@ -363,7 +363,7 @@ public class DayCycle : MonoBehaviour
             output.AddRange(ReadScript(sweepFloorScriptName));
             // After sweeping, there is a 2 in 4 chance to find the slip, only if it is neither
             // held nor already used for summoning.
-            if (!Have("slip of paper") && !Have("did summon") && new System.Random().Next(4) <= 1)
+            if (!Have("slip of paper") && !Have("did summon") && UnityEngine.Random.Range(0, 4) <= 1)
             {
                 output.AddRange(ReadScript(findSlip));
             }
@@ -392,7 +392,7 @@ public class DayCycle : MonoBehaviour
             output.Add("label|continue");
 
             //chance to find the thigh thing
-            if (GameManager.instance.devianceController.level >= 1 && new System.Random().Next(8) == 0)
+            if (GameManager.instance.devianceController.level >= 1 && UnityEngine.Random.Range(0, 8) == 0)
             {
                 output.AddRange(ReadScript(thighs));
             }
@@ -411,8 +411,8 @@ public class DayCycle : MonoBehaviour
     //read a text line to the dialog systemreturns a list of string
     public List<string> ReadScript(string scriptName)
     {
-        // Read the entire file using StreamReader
-        StreamReader r = new StreamReader(Application.dataPath + "/Resources/Dialog/" + scriptName + ".txt");
+        // Read the entire file from Resources, which a built player packs
+        StringReader r = new StringReader(Resources.Load<TextAsset>("Dialog/" + scriptName).text);
         string file_contents = r.ReadToEnd();
         r.Close();
         // Trim also removes the '\r' left by CRLF files. A trailing newline yields an empty last

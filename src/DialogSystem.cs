@@ -114,7 +114,7 @@ public class DialogSystem : MonoBehaviour
         if (!invalid)
         {
             // Because the parse ignores case, "say" and "SAY" both resolve to SAY.
-            object parsedEvent = Enum.Parse(typeof(GameEventType), info[0], true);
+            Enum.TryParse(typeof(GameEventType), info[0], true, out object parsedEvent);
             if (parsedEvent != null)
             {
                 switch ((GameEventType)parsedEvent)
@@ -176,7 +176,9 @@ public class DialogSystem : MonoBehaviour
                         GameManager.instance.day.ChangeActionPoints(change);
                         break;
                     case GameEventType.DEVIANCE:
-                        GameManager.instance.devianceController.deviance += int.Parse(info[1]);
+                        int devianceChange = 0;
+                        Int32.TryParse(info[1], out devianceChange);
+                        GameManager.instance.devianceController.deviance += devianceChange;
                         break;
                     case GameEventType.SHOW:
                         GameManager.instance.ShowGameObjectActive(info[1]);
@@ -241,15 +243,16 @@ public class DialogSystem : MonoBehaviour
             if(start != -1 && end != -1)
             {
                 string file = line.Substring(start + 1, end - start - 1);
-                StreamReader sr = new StreamReader(Application.dataPath + "/Resources/Dialog/WordBanks/"+file+".txt");
+                StringReader sr = new StringReader(Resources.Load<TextAsset>("Dialog/WordBanks/"+file).text);
                 string content = sr.ReadToEnd();
                 sr.Close();
                 // Splitting on '\n' leaves '\r' on each entry; the Trim below removes it.
-                string[] choices = content.Split('\n');
-                System.Random rnd = new System.Random();
-                int num = rnd.Next(choices.Length);
+                string[] choices = content.Trim().Split('\n');
+                int num = UnityEngine.Random.Range(0, choices.Length);
                 string choice = choices[num].Trim();
                 line = line.Substring(0, start) + choice + line.Substring(end + 1, line.Length - end - 1);
+                // The scan goes on right after the inserted word.
+                i = start + choice.Length - 1;
                 start = -1;
                 end = -1;
             }

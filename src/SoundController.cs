@@ -34,8 +34,16 @@ public class SoundController : MonoBehaviour
 
     public void ToggleSoundPlayOnLoop(string name)
     {
-        // A fresh source starts with loop false, so negating it always yields true. Every call
-        // starts another looping copy; none is stopped.
+        // The first call starts a looping copy; the next call with the same name stops it, and
+        // Update destroys it.
+        AudioSource loopingSource = audioSources.Find(a => a.loop && a.clip == sounds[name]);
+        if (loopingSource != null)
+        {
+            loopingSource.loop = false;
+            loopingSource.Stop();
+            return;
+        }
+        // A fresh source starts with loop false, so negating it yields true.
         AudioSource newAudioSource = theCamera.AddComponent<AudioSource>();
         AudioClip sound = sounds[name];
         newAudioSource.volume = 0.5f;

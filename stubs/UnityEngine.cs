@@ -311,6 +311,11 @@ namespace UnityEngine
         public float length;
     }
 
+    public class TextAsset : Object
+    {
+        public string text;
+    }
+
     /// <summary>
     /// The sound device's stand-in: Play prints a line; a clip plays for its length, or for ever
     /// when it loops.
@@ -332,6 +337,11 @@ namespace UnityEngine
             playing = Stopwatch.StartNew();
             Host.screen.WriteLine("(sound: " + clip.name + (loop ? ", looping)" : ", once)"));
         }
+
+        public void Stop()
+        {
+            playing = null;
+        }
     }
 
     public class CanvasGroup : Behaviour
@@ -342,26 +352,28 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Reads Assets/Resources: an asset is named by its file name without the extension; a Sprite
-    /// is a .png, an AudioClip a .wav.
+    /// Reads Assets/Resources, copied beside the built program: an asset is named by its file name
+    /// without the extension; a Sprite is a .png, an AudioClip a .wav, a TextAsset a .txt.
     /// </summary>
     public static class Resources
     {
+        static readonly string resources = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
         static readonly Dictionary<Type, string> extensions = new Dictionary<Type, string>
         {
             { typeof(Sprite), ".png" },
             { typeof(AudioClip), ".wav" },
+            { typeof(TextAsset), ".txt" },
         };
 
         public static T Load<T>(string path) where T : Object
         {
-            string file = Path.Combine(Application.dataPath, "Resources", path + extensions[typeof(T)]);
+            string file = Path.Combine(resources, path + extensions[typeof(T)]);
             return File.Exists(file) ? Read<T>(file) : null;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string folder = Path.Combine(Application.dataPath, "Resources", path);
+            string folder = Path.Combine(resources, path);
             if (!Directory.Exists(folder))
             {
                 return new T[0];
@@ -372,7 +384,8 @@ namespace UnityEngine
 
         static T Read<T>(string file) where T : Object
         {
-            Object asset = typeof(T) == typeof(AudioClip) ? new AudioClip { length = WavLength(file) } : new Sprite();
+            Object asset = typeof(T) == typeof(AudioClip) ? new AudioClip { length = WavLength(file) }
+                : typeof(T) == typeof(TextAsset) ? new TextAsset { text = File.ReadAllText(file) } : new Sprite();
             asset.name = Path.GetFileNameWithoutExtension(file);
             return (T)asset;
         }
@@ -392,12 +405,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        // The Assets folder that is copied beside the built program.
-        public static string dataPath
-        {
-            get { return Path.Combine(AppContext.BaseDirectory, "Assets"); }
-        }
-
         public static void Quit()
         {
             Host.quit = true;

@@ -194,11 +194,12 @@ public class GameTests
     [Fact]
     public void SayFillsTheNamePlateAndTheLineFromAWordBank()
     {
-        string screen = Play("StartScene", "", "say|Bob|A {drink} here");
+        // Each drink is shorter than "{drink}", which once made the scan skip "{food}".
+        string screen = Play("StartScene", "", "say|Bob|A {drink} {food} here");
         NameAndDialogController names = Host.Find<NameAndDialogController>();
-        string[] drinks = File.ReadAllLines(Application.dataPath + "/Resources/Dialog/WordBanks/drink.txt");
+        Func<string, string[]> bank = name => File.ReadAllLines(AppContext.BaseDirectory + "Assets/Resources/Dialog/WordBanks/" + name + ".txt");
         Assert.Equal("Bob", names.namePlateText.text);
-        Assert.Contains(names.mainDialogText.text, drinks.Select(drink => "A " + drink + " here"));
+        Assert.Contains(names.mainDialogText.text, bank("drink").SelectMany(drink => bank("food").Select(food => "A " + drink + " " + food + " here")));
         Assert.EndsWith("Bob\n" + names.mainDialogText.text + "\n", screen);
     }
 
@@ -304,6 +305,9 @@ public class GameTests
         Thread.Sleep(400);
         Host.Frame();
         Assert.Equal(2, sources().Count);
+        sounds.ToggleSoundPlayOnLoop("BarAmbiance");
+        Host.Frame();
+        Assert.Equal(new[] { "FranceBardMusic" }, sources().Select(source => source.clip.name));
     }
 
     [Fact]
