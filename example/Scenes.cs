@@ -22,7 +22,7 @@ public static class Scenes
         MakeButton("New Game", menu.transform, menu.AddComponent<NewGameScript>().StartNewGame);
         MakeButton("Credits", menu.transform, creditsPanel.Show);
         MakeButton("Quit", menu.transform, menu.AddComponent<QuitScript>().Quit);
-        MakeText("Credits Text", credits.transform).text = "Credits: the tavern's makers. Art and sounds are placeholders.";
+        Make<TextMeshProUGUI>("Credits Text", credits.transform).text = "Credits: the tavern's makers. Art and sounds are placeholders.";
         MakeButton("Back", credits.transform, creditsPanel.Hide);
     }
 
@@ -32,30 +32,28 @@ public static class Scenes
         GameObject itemsParent = new GameObject("Items");
         foreach (string item in new[] { "slip of paper", "slime book", "thigh mold" })
         {
-            MakeImage(item, itemsParent.transform);
+            Make<Image>(item, itemsParent.transform);
         }
         GameObject character = new GameObject("Character");
         foreach (string part in new[] { "Base", "Face", "Hair", "Shirt", "Suspenders" })
         {
-            MakeImage(part, character.transform);
+            Make<Image>(part, character.transform);
         }
-        TextMeshProUGUI namePlate = MakeText("Name Plate", null);
-        TextMeshProUGUI dialogLine = MakeText("Dialog Line", null);
+        TextMeshProUGUI namePlate = Make<TextMeshProUGUI>("Name Plate", null);
+        TextMeshProUGUI dialogLine = Make<TextMeshProUGUI>("Dialog Line", null);
         GameObject choicePanel = new GameObject("Choice Panel", typeof(RectTransform), typeof(CanvasGroup));
         CanvasGroup gameOver = new GameObject("Game Over", typeof(CanvasGroup)).GetComponent<CanvasGroup>();
         gameOver.alpha = 0;
         gameOver.interactable = false;
         gameOver.blocksRaycasts = false;
-        MakeText("Game Over Text", gameOver.transform).text = "GAME OVER";
+        Make<TextMeshProUGUI>("Game Over Text", gameOver.transform).text = "GAME OVER";
 
         // The prefab sits under an inactive holder, so that only its copies are seen and clicked.
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject choiceButtonObject = new GameObject("Choice Button");
-        choiceButtonObject.transform.SetParent(prefabs.transform);
-        ChoiceButton choiceButton = choiceButtonObject.AddComponent<ChoiceButton>();
-        choiceButton.button = choiceButtonObject.AddComponent<Button>();
-        choiceButton.buttonText = MakeText("Label", choiceButtonObject.transform);
+        ChoiceButton choiceButton = Make<ChoiceButton>("Choice Button", prefabs.transform);
+        choiceButton.button = choiceButton.gameObject.AddComponent<Button>();
+        choiceButton.buttonText = Make<TextMeshProUGUI>("Label", choiceButton.transform);
 
         GameObject game = new GameObject("Game");
         SoundController soundController = game.AddComponent<SoundController>();
@@ -81,25 +79,18 @@ public static class Scenes
         gameManager.soundController = soundController;
     }
 
-    static TextMeshProUGUI MakeText(string name, Transform parent)
+    // A new object of that name under parent, holding one component of type T.
+    static T Make<T>(string name, Transform parent) where T : Component, new()
     {
-        GameObject text = new GameObject(name);
-        text.transform.SetParent(parent);
-        return text.AddComponent<TextMeshProUGUI>();
-    }
-
-    static void MakeImage(string name, Transform parent)
-    {
-        GameObject image = new GameObject(name);
-        image.transform.SetParent(parent);
-        image.AddComponent<Image>();
+        GameObject made = new GameObject(name);
+        made.transform.SetParent(parent);
+        return made.AddComponent<T>();
     }
 
     static void MakeButton(string label, Transform parent, UnityAction onClick)
     {
-        GameObject button = new GameObject(label);
-        button.transform.SetParent(parent);
-        button.AddComponent<Button>().onClick.AddListener(onClick);
-        MakeText("Label", button.transform).text = label;
+        Button button = Make<Button>(label, parent);
+        button.onClick.AddListener(onClick);
+        Make<TextMeshProUGUI>("Label", button.transform).text = label;
     }
 }
