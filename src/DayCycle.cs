@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -412,9 +411,7 @@ public class DayCycle : MonoBehaviour
     public List<string> ReadScript(string scriptName)
     {
         // Read the entire file from Resources, which a built player packs
-        StringReader r = new StringReader(Resources.Load<TextAsset>("Dialog/" + scriptName).text);
-        string file_contents = r.ReadToEnd();
-        r.Close();
+        string file_contents = Resources.Load<TextAsset>("Dialog/" + scriptName).text;
         // Trim also removes the '\r' left by CRLF files. A trailing newline yields an empty last
         // line.
         string[] lines = file_contents.Split('\n');

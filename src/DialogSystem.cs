@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -243,9 +242,7 @@ public class DialogSystem : MonoBehaviour
             if(start != -1 && end != -1)
             {
                 string file = line.Substring(start + 1, end - start - 1);
-                StringReader sr = new StringReader(Resources.Load<TextAsset>("Dialog/WordBanks/"+file).text);
-                string content = sr.ReadToEnd();
-                sr.Close();
+                string content = Resources.Load<TextAsset>("Dialog/WordBanks/"+file).text;
                 // Splitting on '\n' leaves '\r' on each entry; the Trim below removes it.
                 string[] choices = content.Trim().Split('\n');
                 int num = UnityEngine.Random.Range(0, choices.Length);
