@@ -45,7 +45,6 @@ public class SoundController : MonoBehaviour
         }
         // A fresh source starts with loop false, so negating it yields true.
         AudioSource newAudioSource = theCamera.AddComponent<AudioSource>();
-        AudioClip sound = sounds[name];
         newAudioSource.volume = 0.5f;
         newAudioSource.loop = !newAudioSource.loop;
         newAudioSource.clip = sounds[name]; 
@@ -57,7 +56,7 @@ public class SoundController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (audioSources.Count > 0 && (object)(audioSources) != null )
+        if (audioSources.Count > 0 && audioSources != null )
         {
             // Iterating over a copy allows removal inside the loop. Finished one-shot sources are
             // destroyed, while looping ones stay.
