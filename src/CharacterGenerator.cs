@@ -95,8 +95,7 @@ public class CharacterGenerator : MonoBehaviour
         TogglePartsActive(true);
         characterSuspenders.enabled = false;
         //100% chance to have base
-        int rand = Random.Range(0, 15);
-        rand = Random.Range(0, maleBases.Count);
+        int rand = Random.Range(0, maleBases.Count);
         characterBase.sprite = maleBases[rand];
         rand = Random.Range(0, maleFaces.Count);
         characterFace.sprite = maleFaces[rand];
@@ -116,8 +115,7 @@ public class CharacterGenerator : MonoBehaviour
         TogglePartsActive(true);
         characterSuspenders.enabled = false;
         //100% chance to have base
-        int rand = UnityEngine.Random.Range(0, 420);
-        rand = Random.Range(0, femaleBases.Count);
+        int rand = Random.Range(0, femaleBases.Count);
         Debug.Log(femaleBases[rand].name);
         characterBase.sprite = femaleBases[rand];
         rand = Random.Range(0, femaleFaces.Count);
