@@ -302,7 +302,7 @@ public class DialogSystem : MonoBehaviour
         }
         foreach(GameObject child in children)
         {
-            DestroyImmediate(child.gameObject);
+            DestroyImmediate(child);
         }
         bool choiceMade = false;
         int choice = -1;
